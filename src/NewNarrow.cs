@@ -1,0 +1,257 @@
+using System;
+using System.Collections.Generic;
+using System.Collections;
+using System.Linq;
+using System.Net;
+using System.IO;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace WEBAPI
+{
+    /// <summary>
+    /// Fixes the window length so it covers seven trading days, then runs the narrow-range test
+    /// over a long list of symbols.
+    /// </summary>
+    class NewNarrow
+    {
+        public List<string> Obj = new List<string>();
+        public int Daystominus = -7;
+        public string Scrips;
+        public List<Data.Account> Ob = new List<Data.Account>();
+
+        /// <summary>
+        /// The local Scrips hides the field; PFC alone is used to measure how many trading days the
+        /// window holds.
+        /// </summary>
+        public void check7days() {
+            string Scrips = "PFC";
+            DateTime dateTime = DateTime.Now;
+            string StartDate = dateTime.AddDays(Daystominus).ToString("yyyy-M-d");
+            string EndDate = dateTime.ToString("yyyy-M-d");
+            string ApiPath = string.Format("https://www.quandl.com/api/v3/datasets/NSE/{0}.json?api_key=YOUR_API_KEY&start_date={1}&end_date={2}", Scrips, StartDate, EndDate);
+            WebRequest request = WebRequest.Create(ApiPath);
+            WebResponse response = request.GetResponse();
+            StreamReader sr = new StreamReader(response.GetResponseStream());
+            string responseText = sr.ReadToEnd();
+            string text = responseText;
+            JToken results = ((JToken)JsonConvert.DeserializeObject<JObject>((string)text)).First.First;
+            JToken stocks = results["data"];
+            int dysnt = stocks.Count();
+            Console.Write(dysnt);
+            // Widens the window by the shortfall and retries recursively. For example, 5 rows
+            // moves -7 to -9. If there are more than 7 rows, the window shrinks instead, so the
+            // offset can swing back and forth and the recursion may never end.
+            if (dysnt != 7)
+            {
+                Daystominus = Daystominus - (7 - dysnt);
+                check7days();
+            }
+        }
+
+        /// <summary>
+        /// check7days must run first, because Daystominus set there decides the window for every
+        /// symbol.
+        /// </summary>
+        public void FirstStep()
+        {
+            Console.WriteLine("Good Morning.!!!");
+            check7days();
+            AddScrips();
+            Iterate();
+            Result();
+            Console.WriteLine("Completed.!!!");
+            Console.ReadLine();
+        }
+
+        public void AddScrips()
+        {
+            Obj.Add("IDFC");
+            Obj.Add("IDEA");
+            Obj.Add("CGPOWER");
+            Obj.Add("IDBI");
+            Obj.Add("TATAPOWER");
+            Obj.Add("DISHTV");
+            Obj.Add("BALRAMCHIN");
+            Obj.Add("NATIONALUM");
+            Obj.Add("NBCC");
+            Obj.Add("BHEL");
+            Obj.Add("JISLJALEQS");
+            Obj.Add("SAIL");
+            Obj.Add("MRPL");
+            Obj.Add("FEDERALBNK");
+            Obj.Add("ORIENTBANK");
+            // PFC appears twice overall only if repeated; each entry here triggers its own request
+            // and can add its own result.
+            Obj.Add("PFC");
+            Obj.Add("PNB");
+            Obj.Add("PTC");
+            Obj.Add("UNIONBANK");
+            Obj.Add("BANKINDIA");
+            Obj.Add("PCJEWELLER");
+            Obj.Add("MANAPPURAM");
+            Obj.Add("NCC");
+            Obj.Add("NMDC");
+            Obj.Add("GRANULES");
+            Obj.Add("RECLTD");
+            Obj.Add("GSFC");
+            Obj.Add("INDIACEM");
+            Obj.Add("BEL");
+            Obj.Add("KTKBANK");
+            Obj.Add("ENGINERSIN");
+            Obj.Add("ASHOKLEY");
+            Obj.Add("EQUITAS");
+            Obj.Add("TATAMTRDVR");
+            Obj.Add("BANKBARODA");
+            Obj.Add("IOC");
+            Obj.Add("CASTROLIND");
+            Obj.Add("NTPC");
+            Obj.Add("ONGC");
+            Obj.Add("DCBBANK");
+            Obj.Add("POWERGRID");
+            Obj.Add("IRB");
+
+            Obj.Add("JINDALSTEL");
+            Obj.Add("OIL");
+            Obj.Add("ADANIENT");
+            Obj.Add("INFIBEAM");
+            Obj.Add("VGUARD");
+            Obj.Add("DLF");
+            Obj.Add("VEDL");
+            Obj.Add("PETRONET");
+            Obj.Add("HINDALCO");
+            Obj.Add("AMBUJACEM");
+
+
+        }
+
+        public void Iterate()
+        {
+            foreach (string scrips in Obj)
+            {
+                Scrips = scrips;
+                GetValuesForEachScrips(scrips);
+            }
+        }
+
+        public void GetValuesForEachScrips(string scrips)
+        {
+            DateTime dateTime = DateTime.Now;
+            string StartDate = dateTime.AddDays(Daystominus).ToString("yyyy-M-d");
+            string EndDate = dateTime.ToString("yyyy-M-d");
+            string ApiPath = string.Format("https://www.quandl.com/api/v3/datasets/NSE/{0}.json?api_key=YOUR_API_KEY&start_date={1}&end_date={2}", scrips, StartDate, EndDate);
+
+            WebRequest request = WebRequest.Create(ApiPath);
+            WebResponse response = request.GetResponse();
+            StreamReader sr = new StreamReader(response.GetResponseStream());
+            string responseText = sr.ReadToEnd();
+            ProcessData(responseText);
+
+
+        }
+
+        /// <summary>
+        /// Returns the first index of the smallest value; throws on a null or empty list.
+        /// </summary>
+        public static int IndexOfMin(IList<decimal> self)
+        {
+            if (self == null)
+            {
+                throw new ArgumentNullException("self");
+            }
+
+            if (self.Count == 0)
+            {
+                throw new ArgumentException("List is empty.", "self");
+            }
+
+            decimal min = self[0];
+            int minIndex = 0;
+
+            for (int i = 1; i < self.Count; ++i)
+            {
+                if (self[i] < min)
+                {
+                    min = self[i];
+                    minIndex = i;
+                }
+            }
+
+            return minIndex;
+        }
+
+        /// <summary>
+        /// A symbol is kept when its first day's high-low range is less than or equal to every
+        /// later day's range.
+        /// </summary>
+        public void ProcessData(string responseText)
+        {
+            string text = responseText;
+            JToken results = ((JToken)JsonConvert.DeserializeObject<JObject>((string)text)).First.First;
+            JToken stocks = results["data"];
+            List<decimal> ListOfDiff = new List<decimal>();
+            decimal diff = 0;
+            bool isFirstrecord = true;
+            decimal Open = 0, High = 0, Low = 0, Close = 0;
+
+            string dates = "";
+
+            foreach (JToken stock in (IEnumerable<JToken>)stocks)
+            {
+                string date = Convert.ToDateTime(stock[(object)0]).ToString("MMMM dd, yyyy");
+                decimal open = Convert.ToDecimal(stock[(object)1]);
+                decimal high = Convert.ToDecimal(stock[(object)2]);
+                decimal low = Convert.ToDecimal(stock[(object)3]);
+                decimal close = Convert.ToDecimal(stock[(object)5]);
+                diff = high - low;
+                ListOfDiff.Add(diff);
+
+
+                if (isFirstrecord)
+                {
+                    Open = open;
+                    High = high;
+                    Low = low;
+                    Close = close;
+                    dates = date;
+                }
+                isFirstrecord = false;
+            }
+
+            int result = IndexOfMin(ListOfDiff);
+            if (result == 0)
+            {
+                Ob.Add(new Data.Account
+                {
+                    Open = Open,
+                    High = High,
+                    Low = Low,
+                    Close = Close,
+                    diff = diff,
+                    Scrip = Scrips,
+                    date = dates
+                });
+
+            }
+
+        }
+
+        public void Result()
+        {
+            foreach (var res in Ob)
+            {
+                // Only candidates whose first-day high is at most 120 are printed; the rest stay
+                // in Ob without output.
+                if (res.High <= 120) {
+                    decimal x = res.High - res.Low;
+                    Console.WriteLine(res.date + " " + res.Scrip+ " "+ x);
+                    Console.WriteLine(res.High + " " + res.Low);
+                    Console.WriteLine("");
+                }
+
+            }
+        }
+
+
+    }
+}
