@@ -94,7 +94,7 @@ namespace WEBAPI
 
             // The ?? applies to the already concatenated string, which is never null, so its right
             // side is never used.
-            string ApiPath = "https://www.quandl.com/api/v3/datasets/NSE/" + scrips + ".json?api_key=YOUR_API_KEY&start_date=" + StartDate + "&end_date=" + EndDate ?? "";
+            string ApiPath = Program.QuandlUrl + "/api/v3/datasets/NSE/" + scrips + ".json?api_key=YOUR_API_KEY&start_date=" + StartDate + "&end_date=" + EndDate ?? "";
             WebRequest request = WebRequest.Create(ApiPath);
             WebResponse response = request.GetResponse();
             StreamReader sr = new StreamReader(response.GetResponseStream());

@@ -93,7 +93,7 @@ namespace WEBAPI
             DateTime dateTime = DateTime.Now;
             string StartDate = dateTime.AddDays(Daystominus).ToString("yyyy-M-d");
             string EndDate = dateTime.ToString("yyyy-M-d");
-            string ApiPath = string.Format("https://www.quandl.com/api/v3/datasets/NSE/{0}.json?api_key=YOUR_API_KEY&start_date={1}&end_date={2}", scrips, StartDate, EndDate);
+            string ApiPath = string.Format(Program.QuandlUrl + "/api/v3/datasets/NSE/{0}.json?api_key=YOUR_API_KEY&start_date={1}&end_date={2}", scrips, StartDate, EndDate);
             WebRequest request = WebRequest.Create(ApiPath);
             WebResponse response = request.GetResponse();
             StreamReader sr = new StreamReader(response.GetResponseStream());
