@@ -96,8 +96,8 @@ namespace WEBAPI
             // side is never used.
             string ApiPath = Program.QuandlUrl + "/api/v3/datasets/NSE/" + scrips + ".json?api_key=YOUR_API_KEY&start_date=" + StartDate + "&end_date=" + EndDate ?? "";
             WebRequest request = WebRequest.Create(ApiPath);
-            WebResponse response = request.GetResponse();
-            StreamReader sr = new StreamReader(response.GetResponseStream());
+            using WebResponse response = request.GetResponse();
+            using StreamReader sr = new StreamReader(response.GetResponseStream());
             string responseText = sr.ReadToEnd();
             Iterating(responseText);
 

@@ -111,8 +111,8 @@ namespace WEBAPI
             string EndDate = "2018-8-22";
             string ApiPath = string.Format(Program.QuandlUrl + "/api/v3/datasets/NSE/{0}.json?api_key=YOUR_API_KEY&start_date={1}&end_date={2}", scrips, StartDate, EndDate);
             WebRequest request = WebRequest.Create(ApiPath);
-            WebResponse response = request.GetResponse();
-            StreamReader sr = new StreamReader(response.GetResponseStream());
+            using WebResponse response = request.GetResponse();
+            using StreamReader sr = new StreamReader(response.GetResponseStream());
             string responseText = sr.ReadToEnd();
             ProcessData(responseText);
 
@@ -177,7 +177,7 @@ namespace WEBAPI
                 {
                     High = finalHigh,
                     Low = finalLow,
-                    diff = diff,
+                    diff = finalHigh - finalLow,
                     Scrip = Scrips,
                     date = finalDate,
                     TrgHigh = TrgHigh,

@@ -31,8 +31,8 @@ namespace WEBAPI
             string EndDate = dateTime.ToString("yyyy-M-d");
             string ApiPath = string.Format(Program.QuandlUrl + "/api/v3/datasets/NSE/{0}.json?api_key=YOUR_API_KEY&start_date={1}&end_date={2}", Scrips, StartDate, EndDate);
             WebRequest request = WebRequest.Create(ApiPath);
-            WebResponse response = request.GetResponse();
-            StreamReader sr = new StreamReader(response.GetResponseStream());
+            using WebResponse response = request.GetResponse();
+            using StreamReader sr = new StreamReader(response.GetResponseStream());
             string responseText = sr.ReadToEnd();
             string text = responseText;
             JToken results = ((JToken)JsonConvert.DeserializeObject<JObject>((string)text)).First.First;
@@ -142,8 +142,8 @@ namespace WEBAPI
             string ApiPath = string.Format(Program.QuandlUrl + "/api/v3/datasets/NSE/{0}.json?api_key=YOUR_API_KEY&start_date={1}&end_date={2}", scrips, StartDate, EndDate);
 
             WebRequest request = WebRequest.Create(ApiPath);
-            WebResponse response = request.GetResponse();
-            StreamReader sr = new StreamReader(response.GetResponseStream());
+            using WebResponse response = request.GetResponse();
+            using StreamReader sr = new StreamReader(response.GetResponseStream());
             string responseText = sr.ReadToEnd();
             ProcessData(responseText);
 
@@ -227,7 +227,7 @@ namespace WEBAPI
                     High = High,
                     Low = Low,
                     Close = Close,
-                    diff = diff,
+                    diff = High - Low,
                     Scrip = Scrips,
                     date = dates
                 });
