@@ -109,21 +109,20 @@ namespace WEBAPI
         /// </summary>
         public void Iterating(string responseText)
         {
-            string text = responseText;
-            JToken results = ((JToken)JsonConvert.DeserializeObject<JObject>((string)text)).First.First;
+            JToken results = JsonConvert.DeserializeObject<JObject>(responseText).First.First;
             JToken stocks = results["data"];
             decimal SUMHighLow, SUMOpenHigh, SUMHighClose, SUMOpenLow, SUMOpenClose;
             // Sums restart for each symbol, because Iterating runs once per response.
             SUMHighLow = SUMOpenHigh = SUMHighClose = SUMOpenLow = SUMOpenClose = 0;
-            foreach (JToken stock in (IEnumerable<JToken>)stocks)
+            foreach (JToken stock in stocks)
             {
 
-                string dates = Convert.ToDateTime(stock[(object)0]).ToString("MMMM dd, yyyy");
+                string dates = Convert.ToDateTime(stock[0]).ToString("MMMM dd, yyyy");
                 decimal Open, High, Low, close;
-                Open = Convert.ToDecimal(stock[(object)1]);
-                High = Convert.ToDecimal(stock[(object)2]);
-                Low = Convert.ToDecimal(stock[(object)3]);
-                close = Convert.ToDecimal(stock[(object)5]);
+                Open = Convert.ToDecimal(stock[1]);
+                High = Convert.ToDecimal(stock[2]);
+                Low = Convert.ToDecimal(stock[3]);
+                close = Convert.ToDecimal(stock[5]);
                 var HighLow = High - Low;
                 var OpenHigh = Open - High;
                 var hc = High - close;
@@ -165,8 +164,7 @@ namespace WEBAPI
         public string UptoTwoDecimalPoints(decimal num)
         {
 
-            string resultToPrint = num.ToString("0.00");
-            return resultToPrint;
+            return num.ToString("0.00");
         }
 
 

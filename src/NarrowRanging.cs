@@ -64,20 +64,13 @@ namespace WEBAPI
                 int x = 0;
                 foreach (var res in Ob) {
                     if (res.Open > 100) {
-                        DateTime dateTime = DateTime.Today;
                         // Each written row is dated today plus x days, so the rows get consecutive
                         // dates from today rather than their trading date.
-                        DateTime plus7days = dateTime.AddDays(x);
-                        string start = plus7days.ToString("yyyy-M-d");
-
-                        decimal Open = res.Open;
-                        decimal High = res.High;
-                        decimal Low = res.Low;
-                        decimal Close = res.Close;
+                        string start = DateTime.Today.AddDays(x).ToString("yyyy-M-d");
 
                         // The row is date, open, high, low, close, symbol. The decimals use the
                         // current culture, so a comma decimal separator would break the columns.
-                        var line = string.Format("{0},{1},{2},{3},{4},{5}", start, Open, High, Low, Close, res.Scrip);
+                        var line = string.Format("{0},{1},{2},{3},{4},{5}", start, res.Open, res.High, res.Low, res.Close, res.Scrip);
                         w.WriteLine(line);
                         w.Flush();
                         x++;
@@ -109,8 +102,7 @@ namespace WEBAPI
         /// </summary>
         public void ProcessData(string responseText)
         {
-            string text = responseText;
-            JToken results = ((JToken)JsonConvert.DeserializeObject<JObject>((string)text)).First.First;
+            JToken results = JsonConvert.DeserializeObject<JObject>(responseText).First.First;
             JToken stocks = results["data"];
             List<decimal> ListOfDiff = new List<decimal>();
             decimal diff = 0;
@@ -121,13 +113,13 @@ namespace WEBAPI
 
             // Rows are treated as ordered with the first row first. The first row is the day whose
             // range is tested against all the others.
-            foreach (JToken stock in (IEnumerable<JToken>)stocks)
+            foreach (JToken stock in stocks)
             {
-                string date = Convert.ToDateTime(stock[(object)0]).ToString("MMMM dd, yyyy");
-                decimal open = Convert.ToDecimal(stock[(object)1]);
-                decimal high = Convert.ToDecimal(stock[(object)2]);
-                decimal low = Convert.ToDecimal(stock[(object)3]);
-                decimal close = Convert.ToDecimal(stock[(object)5]);
+                string date = Convert.ToDateTime(stock[0]).ToString("MMMM dd, yyyy");
+                decimal open = Convert.ToDecimal(stock[1]);
+                decimal high = Convert.ToDecimal(stock[2]);
+                decimal low = Convert.ToDecimal(stock[3]);
+                decimal close = Convert.ToDecimal(stock[5]);
                 diff = high - low;
                 ListOfDiff.Add(diff);
                 Console.WriteLine(date + " " + Scrips + " " + diff);

@@ -122,8 +122,7 @@ namespace WEBAPI
 
         public void ProcessData(string responseText)
         {
-            string text = responseText;
-            JToken results = ((JToken)JsonConvert.DeserializeObject<JObject>((string)text)).First.First;
+            JToken results = JsonConvert.DeserializeObject<JObject>(responseText).First.First;
             JToken stocks = results["data"];
             List<decimal> ListOfDiff = new List<decimal>();
             decimal High = 0, Low = 0, diff = 0;
@@ -136,11 +135,11 @@ namespace WEBAPI
             decimal finalHigh=0, finalLow=0;
             string finalDate="";
 
-            foreach (JToken stock in (IEnumerable<JToken>)stocks)
+            foreach (JToken stock in stocks)
             {
-                dates = Convert.ToDateTime(stock[(object)0]).ToString("MMMM dd, yyyy");
-                High = Convert.ToDecimal(stock[(object)2]);
-                Low = Convert.ToDecimal(stock[(object)3]);
+                dates = Convert.ToDateTime(stock[0]).ToString("MMMM dd, yyyy");
+                High = Convert.ToDecimal(stock[2]);
+                Low = Convert.ToDecimal(stock[3]);
                 diff = High - Low;
 
                 // Row 0 supplies TrgHigh and TrgLow only. Rows 1 onward are ranged, and row 1 is

@@ -34,8 +34,7 @@ namespace WEBAPI
             using WebResponse response = request.GetResponse();
             using StreamReader sr = new StreamReader(response.GetResponseStream());
             string responseText = sr.ReadToEnd();
-            string text = responseText;
-            JToken results = ((JToken)JsonConvert.DeserializeObject<JObject>((string)text)).First.First;
+            JToken results = JsonConvert.DeserializeObject<JObject>(responseText).First.First;
             JToken stocks = results["data"];
             int dysnt = stocks.Count();
             Console.Write(dysnt);
@@ -186,8 +185,7 @@ namespace WEBAPI
         /// </summary>
         public void ProcessData(string responseText)
         {
-            string text = responseText;
-            JToken results = ((JToken)JsonConvert.DeserializeObject<JObject>((string)text)).First.First;
+            JToken results = JsonConvert.DeserializeObject<JObject>(responseText).First.First;
             JToken stocks = results["data"];
             List<decimal> ListOfDiff = new List<decimal>();
             decimal diff = 0;
@@ -196,13 +194,13 @@ namespace WEBAPI
 
             string dates = "";
 
-            foreach (JToken stock in (IEnumerable<JToken>)stocks)
+            foreach (JToken stock in stocks)
             {
-                string date = Convert.ToDateTime(stock[(object)0]).ToString("MMMM dd, yyyy");
-                decimal open = Convert.ToDecimal(stock[(object)1]);
-                decimal high = Convert.ToDecimal(stock[(object)2]);
-                decimal low = Convert.ToDecimal(stock[(object)3]);
-                decimal close = Convert.ToDecimal(stock[(object)5]);
+                string date = Convert.ToDateTime(stock[0]).ToString("MMMM dd, yyyy");
+                decimal open = Convert.ToDecimal(stock[1]);
+                decimal high = Convert.ToDecimal(stock[2]);
+                decimal low = Convert.ToDecimal(stock[3]);
+                decimal close = Convert.ToDecimal(stock[5]);
                 diff = high - low;
                 ListOfDiff.Add(diff);
 
@@ -243,8 +241,7 @@ namespace WEBAPI
                 // Only candidates whose first-day high is at most 120 are printed; the rest stay
                 // in Ob without output.
                 if (res.High <= 120) {
-                    decimal x = res.High - res.Low;
-                    Console.WriteLine(res.date + " " + res.Scrip+ " "+ x);
+                    Console.WriteLine(res.date + " " + res.Scrip+ " "+ (res.High - res.Low));
                     Console.WriteLine(res.High + " " + res.Low);
                     Console.WriteLine("");
                 }

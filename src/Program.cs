@@ -20,8 +20,7 @@ namespace WEBAPI
         {
             if (args.Length == 0)
             {
-                NewNarrow dd = new NewNarrow();
-                dd.FirstStep();
+                new NewNarrow().FirstStep();
             }
             else if (args[0] == "NarrowRanging") new NarrowRanging().FirstStep();
             else if (args[0] == "NarrowRangingBackTest") new NarrowRangingBackTest().FirstStep();
