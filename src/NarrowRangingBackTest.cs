@@ -20,8 +20,8 @@ namespace WEBAPI
         /// </summary>
         public int Daystominus = -12;
 
-        public List<string> Obj = new List<string>();
-        public List<Data.Account> Ob = new List<Data.Account>();
+        public List<string> ScripList = new List<string>();
+        public List<Data.Account> NarrowDays = new List<Data.Account>();
         public void FirstStep()
         {
             Console.WriteLine("Good Morning.!!!");
@@ -33,58 +33,58 @@ namespace WEBAPI
 
         public void AddScrips()
         {
-            Obj.Add("JINDALSTEL");
-            Obj.Add("OIL");
-            Obj.Add("ADANIENT");
-            Obj.Add("INFIBEAM");
-            Obj.Add("VGUARD");
-            Obj.Add("DLF");
-            Obj.Add("VEDL");
-            Obj.Add("PETRONET");
-            Obj.Add("HINDALCO");
-            Obj.Add("AMBUJACEM");
-            Obj.Add("TORNTPOWER");
-            Obj.Add("TATAGLOBAL");
-            Obj.Add("APOLLOTYRE");
-            Obj.Add("HINDPETRO");
-            Obj.Add("TATAMOTORS");
-            Obj.Add("HINDZINC");
-            Obj.Add("WIPRO");
-            Obj.Add("INFRATEL");
-            Obj.Add("COALINDIA");
-            Obj.Add("IGL");
-            Obj.Add("KPIT");
-            Obj.Add("CANBK");
-            Obj.Add("EXIDEIND"); 
-            Obj.Add("JETAIRWAYS");
-            Obj.Add("CHENNPETRO");
-            Obj.Add("SBIN");
-            Obj.Add("ITC");
-            Obj.Add("MOTHERSUMI");
-            Obj.Add("CANFINHOME");
-            Obj.Add("BERGEPAINT");
-            Obj.Add("ICICIBANK");
-            Obj.Add("JSWSTEEL");
-            Obj.Add("INDIANB");
-            Obj.Add("UJJIVAN");
-            Obj.Add("MARICO");
-            Obj.Add("BHARTIARTL");
-            Obj.Add("BPCL");
-            Obj.Add("ADANIPORTS");
-            Obj.Add("CADILAHC");
-            Obj.Add("GAIL");
-            Obj.Add("ICICIPRULI");
-            Obj.Add("YESBANK");
-            Obj.Add("MUTHOOTFIN");
-            Obj.Add("ARVIND");
-            Obj.Add("KAJARIACER");
-            Obj.Add("RELINFRA");
-            Obj.Add("RELCAPITAL");
+            ScripList.Add("JINDALSTEL");
+            ScripList.Add("OIL");
+            ScripList.Add("ADANIENT");
+            ScripList.Add("INFIBEAM");
+            ScripList.Add("VGUARD");
+            ScripList.Add("DLF");
+            ScripList.Add("VEDL");
+            ScripList.Add("PETRONET");
+            ScripList.Add("HINDALCO");
+            ScripList.Add("AMBUJACEM");
+            ScripList.Add("TORNTPOWER");
+            ScripList.Add("TATAGLOBAL");
+            ScripList.Add("APOLLOTYRE");
+            ScripList.Add("HINDPETRO");
+            ScripList.Add("TATAMOTORS");
+            ScripList.Add("HINDZINC");
+            ScripList.Add("WIPRO");
+            ScripList.Add("INFRATEL");
+            ScripList.Add("COALINDIA");
+            ScripList.Add("IGL");
+            ScripList.Add("KPIT");
+            ScripList.Add("CANBK");
+            ScripList.Add("EXIDEIND"); 
+            ScripList.Add("JETAIRWAYS");
+            ScripList.Add("CHENNPETRO");
+            ScripList.Add("SBIN");
+            ScripList.Add("ITC");
+            ScripList.Add("MOTHERSUMI");
+            ScripList.Add("CANFINHOME");
+            ScripList.Add("BERGEPAINT");
+            ScripList.Add("ICICIBANK");
+            ScripList.Add("JSWSTEEL");
+            ScripList.Add("INDIANB");
+            ScripList.Add("UJJIVAN");
+            ScripList.Add("MARICO");
+            ScripList.Add("BHARTIARTL");
+            ScripList.Add("BPCL");
+            ScripList.Add("ADANIPORTS");
+            ScripList.Add("CADILAHC");
+            ScripList.Add("GAIL");
+            ScripList.Add("ICICIPRULI");
+            ScripList.Add("YESBANK");
+            ScripList.Add("MUTHOOTFIN");
+            ScripList.Add("ARVIND");
+            ScripList.Add("KAJARIACER");
+            ScripList.Add("RELINFRA");
+            ScripList.Add("RELCAPITAL");
         }
 
         public void Iterate()
         {
-            foreach (string scrips in Obj)
+            foreach (string scrips in ScripList)
             {
                 Scrips = scrips;
                 GetValuesForEachScrips(scrips);
@@ -94,7 +94,7 @@ namespace WEBAPI
         public void Result()
         {
 
-            foreach (var res in Ob)
+            foreach (var res in NarrowDays)
             {
                 Console.WriteLine(res.date + " " + res.Scrip);
                 Console.WriteLine(res.High + " " + res.Low);
@@ -126,9 +126,9 @@ namespace WEBAPI
             JToken stocks = results["data"];
             List<decimal> ListOfDiff = new List<decimal>();
             decimal High = 0, Low = 0, diff = 0;
-            // injectdata becomes true after the first row. isFirstrecord, despite its name,
-            // becomes true once the first compared row has been saved.
-            bool injectdata = false,isFirstrecord = false;
+            // pastTriggerDay becomes true after the first row. candidateSaved becomes true once
+            // the first compared row has been saved.
+            bool pastTriggerDay = false,candidateSaved = false;
             decimal TrgHigh=0, TrgLow = 0;
 
             string dates = "";
@@ -144,25 +144,25 @@ namespace WEBAPI
 
                 // Row 0 supplies TrgHigh and TrgLow only. Rows 1 onward are ranged, and row 1 is
                 // the candidate narrow day.
-                if (injectdata)
+                if (pastTriggerDay)
                 {
                     ListOfDiff.Add(diff);
-                    if (!isFirstrecord) {
+                    if (!candidateSaved) {
                         finalHigh = High;
                         finalLow = Low;
                         finalDate = dates;
                     }
-                    isFirstrecord = true;
+                    candidateSaved = true;
                 }
                 else
                 {
-                    // This branch runs only for the first row, because injectdata is set to true
+                    // This branch runs only for the first row, because pastTriggerDay is set to true
                     // immediately after.
                     TrgHigh = High;
                     TrgLow = Low;                    
                 }
 
-                injectdata = true;
+                pastTriggerDay = true;
                 
             }
 
@@ -172,7 +172,7 @@ namespace WEBAPI
             // narrowest range.
             if (result == 0)
             {
-                Ob.Add(new Data.Account
+                NarrowDays.Add(new Data.Account
                 {
                     High = finalHigh,
                     Low = finalLow,
