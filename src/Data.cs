@@ -16,16 +16,16 @@ namespace WEBAPI
     /// </summary>
     class Data
     {
-        public List<Account> ob = new List<Account>();
+        public List<Account> DailyDiffs = new List<Account>();
         public List<Account> Rank = new List<Account>();
-        public int daystominu;
+        public int Daystominus;
         public string scrips;
         /// <summary>
         /// The argument is added to today's date, so it must be negative to reach back; -11 starts
         /// the window eleven calendar days ago.
         /// </summary>
         public void getDatafromAPI(int daystominus) {
-            daystominu = daystominus;
+            Daystominus = daystominus;
             List<string> myScrips = new List<string>();
             myScrips.Add("INDIACEM");
 
@@ -33,7 +33,7 @@ namespace WEBAPI
             foreach (string getscrips in myScrips)
             {
                 scrips = getscrips;
-                loop(getscrips);
+                GetValuesForEachScrips(getscrips);
             }
             // Keeps the five largest summed open-minus-low values; with fewer symbols all of them
             // are kept. Ties keep their insertion order because OrderByDescending is stable.
@@ -85,10 +85,10 @@ namespace WEBAPI
         /// Builds a request URL with an inclusive date window and feeds the whole response body to
         /// Iterating. The date format has no zero padding, so 5 March 2018 becomes 2018-3-5.
         /// </summary>
-        public void loop(string scrips)
+        public void GetValuesForEachScrips(string scrips)
         {
             DateTime dateTime = DateTime.Now;
-            string StartDate = dateTime.AddDays(daystominu).ToString("yyyy-M-d");
+            string StartDate = dateTime.AddDays(Daystominus).ToString("yyyy-M-d");
             string EndDate = dateTime.ToString("yyyy-M-d");
             
 
@@ -125,15 +125,15 @@ namespace WEBAPI
                 close = Convert.ToDecimal(stock[5]);
                 var HighLow = High - Low;
                 var OpenHigh = Open - High;
-                var hc = High - close;
+                var HighClose = High - close;
                 var OpenLow = Open - Low;
                 var OpenClose = Open - close;
                 SUMHighLow = SUMHighLow + HighLow;
                 SUMOpenHigh = SUMOpenHigh + OpenHigh;
-                SUMHighClose = SUMHighClose + hc;
+                SUMHighClose = SUMHighClose + HighClose;
                 SUMOpenLow = SUMOpenLow + OpenLow;
                 SUMOpenClose = SUMOpenClose + OpenClose;
-                ob.Add(new Account
+                DailyDiffs.Add(new Account
                 {
                     HighLow = High - Low,
                     OpenHigh = Open - High,

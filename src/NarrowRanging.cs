@@ -22,8 +22,8 @@ namespace WEBAPI
         /// </summary>
         public int Daystominus = -11;
 
-        public List<string> Obj = new List<string>();
-        public List<Data.Account> Ob = new List<Data.Account>();
+        public List<string> ScripList = new List<string>();
+        public List<Data.Account> NarrowDays = new List<Data.Account>();
 
         public void FirstStep()
         {
@@ -37,13 +37,13 @@ namespace WEBAPI
 
         public void AddScrips()
         {
-            Obj.Add("PFC");
+            ScripList.Add("PFC");
             
         }
 
         public void Iterate()
         {
-            foreach (string scrips in Obj)
+            foreach (string scrips in ScripList)
             {
                 Scrips = scrips;
                 GetValuesForEachScrips(scrips);
@@ -52,7 +52,7 @@ namespace WEBAPI
 
         public void Result() {
 
-            foreach (var res in Ob) {
+            foreach (var res in NarrowDays) {
                 Console.WriteLine(res.date + " " + res.Scrip);
                 Console.WriteLine(res.High + " " + res.Low);
                 Console.WriteLine("");
@@ -62,7 +62,7 @@ namespace WEBAPI
             using (var w = new StreamWriter(@"C:\Users\someuser\Documents\Visual Studio 2015\Projects\WEBAPI\WebProject\netflix-stock-price.csv"))
             {
                 int x = 0;
-                foreach (var res in Ob) {
+                foreach (var res in NarrowDays) {
                     if (res.Open > 100) {
                         // Each written row is dated today plus x days, so the rows get consecutive
                         // dates from today rather than their trading date.
@@ -144,7 +144,7 @@ namespace WEBAPI
             int result = IndexOfMin(ListOfDiff);
             if (result == 0)
             {
-                Ob.Add(new Data.Account
+                NarrowDays.Add(new Data.Account
                 {
                     Open = Open,
                     High = High,

@@ -15,10 +15,10 @@ namespace WEBAPI
     /// </summary>
     class NewNarrow
     {
-        public List<string> Obj = new List<string>();
+        public List<string> ScripList = new List<string>();
         public int Daystominus = -7;
         public string Scrips;
-        public List<Data.Account> Ob = new List<Data.Account>();
+        public List<Data.Account> NarrowDays = new List<Data.Account>();
 
         /// <summary>
         /// The local Scrips hides the field; PFC alone is used to measure how many trading days the
@@ -36,14 +36,14 @@ namespace WEBAPI
             string responseText = sr.ReadToEnd();
             JToken results = JsonConvert.DeserializeObject<JObject>(responseText).First.First;
             JToken stocks = results["data"];
-            int dysnt = stocks.Count();
-            Console.Write(dysnt);
+            int tradingDays = stocks.Count();
+            Console.Write(tradingDays);
             // Widens the window by the shortfall and retries recursively. For example, 5 rows
             // moves -7 to -9. If there are more than 7 rows, the window shrinks instead, so the
             // offset can swing back and forth and the recursion may never end.
-            if (dysnt != 7)
+            if (tradingDays != 7)
             {
-                Daystominus = Daystominus - (7 - dysnt);
+                Daystominus = Daystominus - (7 - tradingDays);
                 check7days();
             }
         }
@@ -65,68 +65,68 @@ namespace WEBAPI
 
         public void AddScrips()
         {
-            Obj.Add("IDFC");
-            Obj.Add("IDEA");
-            Obj.Add("CGPOWER");
-            Obj.Add("IDBI");
-            Obj.Add("TATAPOWER");
-            Obj.Add("DISHTV");
-            Obj.Add("BALRAMCHIN");
-            Obj.Add("NATIONALUM");
-            Obj.Add("NBCC");
-            Obj.Add("BHEL");
-            Obj.Add("JISLJALEQS");
-            Obj.Add("SAIL");
-            Obj.Add("MRPL");
-            Obj.Add("FEDERALBNK");
-            Obj.Add("ORIENTBANK");
+            ScripList.Add("IDFC");
+            ScripList.Add("IDEA");
+            ScripList.Add("CGPOWER");
+            ScripList.Add("IDBI");
+            ScripList.Add("TATAPOWER");
+            ScripList.Add("DISHTV");
+            ScripList.Add("BALRAMCHIN");
+            ScripList.Add("NATIONALUM");
+            ScripList.Add("NBCC");
+            ScripList.Add("BHEL");
+            ScripList.Add("JISLJALEQS");
+            ScripList.Add("SAIL");
+            ScripList.Add("MRPL");
+            ScripList.Add("FEDERALBNK");
+            ScripList.Add("ORIENTBANK");
             // PFC appears twice overall only if repeated; each entry here triggers its own request
             // and can add its own result.
-            Obj.Add("PFC");
-            Obj.Add("PNB");
-            Obj.Add("PTC");
-            Obj.Add("UNIONBANK");
-            Obj.Add("BANKINDIA");
-            Obj.Add("PCJEWELLER");
-            Obj.Add("MANAPPURAM");
-            Obj.Add("NCC");
-            Obj.Add("NMDC");
-            Obj.Add("GRANULES");
-            Obj.Add("RECLTD");
-            Obj.Add("GSFC");
-            Obj.Add("INDIACEM");
-            Obj.Add("BEL");
-            Obj.Add("KTKBANK");
-            Obj.Add("ENGINERSIN");
-            Obj.Add("ASHOKLEY");
-            Obj.Add("EQUITAS");
-            Obj.Add("TATAMTRDVR");
-            Obj.Add("BANKBARODA");
-            Obj.Add("IOC");
-            Obj.Add("CASTROLIND");
-            Obj.Add("NTPC");
-            Obj.Add("ONGC");
-            Obj.Add("DCBBANK");
-            Obj.Add("POWERGRID");
-            Obj.Add("IRB");
+            ScripList.Add("PFC");
+            ScripList.Add("PNB");
+            ScripList.Add("PTC");
+            ScripList.Add("UNIONBANK");
+            ScripList.Add("BANKINDIA");
+            ScripList.Add("PCJEWELLER");
+            ScripList.Add("MANAPPURAM");
+            ScripList.Add("NCC");
+            ScripList.Add("NMDC");
+            ScripList.Add("GRANULES");
+            ScripList.Add("RECLTD");
+            ScripList.Add("GSFC");
+            ScripList.Add("INDIACEM");
+            ScripList.Add("BEL");
+            ScripList.Add("KTKBANK");
+            ScripList.Add("ENGINERSIN");
+            ScripList.Add("ASHOKLEY");
+            ScripList.Add("EQUITAS");
+            ScripList.Add("TATAMTRDVR");
+            ScripList.Add("BANKBARODA");
+            ScripList.Add("IOC");
+            ScripList.Add("CASTROLIND");
+            ScripList.Add("NTPC");
+            ScripList.Add("ONGC");
+            ScripList.Add("DCBBANK");
+            ScripList.Add("POWERGRID");
+            ScripList.Add("IRB");
 
-            Obj.Add("JINDALSTEL");
-            Obj.Add("OIL");
-            Obj.Add("ADANIENT");
-            Obj.Add("INFIBEAM");
-            Obj.Add("VGUARD");
-            Obj.Add("DLF");
-            Obj.Add("VEDL");
-            Obj.Add("PETRONET");
-            Obj.Add("HINDALCO");
-            Obj.Add("AMBUJACEM");
+            ScripList.Add("JINDALSTEL");
+            ScripList.Add("OIL");
+            ScripList.Add("ADANIENT");
+            ScripList.Add("INFIBEAM");
+            ScripList.Add("VGUARD");
+            ScripList.Add("DLF");
+            ScripList.Add("VEDL");
+            ScripList.Add("PETRONET");
+            ScripList.Add("HINDALCO");
+            ScripList.Add("AMBUJACEM");
 
 
         }
 
         public void Iterate()
         {
-            foreach (string scrips in Obj)
+            foreach (string scrips in ScripList)
             {
                 Scrips = scrips;
                 GetValuesForEachScrips(scrips);
@@ -219,7 +219,7 @@ namespace WEBAPI
             int result = IndexOfMin(ListOfDiff);
             if (result == 0)
             {
-                Ob.Add(new Data.Account
+                NarrowDays.Add(new Data.Account
                 {
                     Open = Open,
                     High = High,
@@ -236,10 +236,10 @@ namespace WEBAPI
 
         public void Result()
         {
-            foreach (var res in Ob)
+            foreach (var res in NarrowDays)
             {
                 // Only candidates whose first-day high is at most 120 are printed; the rest stay
-                // in Ob without output.
+                // in NarrowDays without output.
                 if (res.High <= 120) {
                     Console.WriteLine(res.date + " " + res.Scrip+ " "+ (res.High - res.Low));
                     Console.WriteLine(res.High + " " + res.Low);

@@ -23,9 +23,9 @@ namespace WEBAPI.Tests
         public void NarrowRangingResultWritesOnlyRowsWithOpenAbove100()
         {
             var job = new NarrowRanging();
-            job.Ob.Add(new Data.Account { Open = 150, High = 155, Low = 145, Close = 152, Scrip = "PFC" });
-            job.Ob.Add(new Data.Account { Open = 100, High = 105, Low = 95, Close = 101, Scrip = "NTPC" });
-            job.Ob.Add(new Data.Account { Open = 101, High = 104, Low = 99, Close = 103, Scrip = "IOC" });
+            job.NarrowDays.Add(new Data.Account { Open = 150, High = 155, Low = 145, Close = 152, Scrip = "PFC" });
+            job.NarrowDays.Add(new Data.Account { Open = 100, High = 105, Low = 95, Close = 101, Scrip = "NTPC" });
+            job.NarrowDays.Add(new Data.Account { Open = 101, High = 104, Low = 99, Close = 103, Scrip = "IOC" });
 
             JobTests.Run(job.Result);
 
